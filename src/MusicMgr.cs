@@ -48,7 +48,7 @@ public class MusicMgr : MonoBehaviour
 
     }
 
-    public static IEnumerator PlayOnceMProtect(string audioPath, float duration)
+    public static IEnumerator PlayOnceMProtect(string audioPath, float duration = 1f)
     {
         if (!_isPlayOnceM)
         {

@@ -73,7 +73,7 @@ public class ScreenCapture : MonoBehaviour
 
     }
 
-    public Texture2D CaptureTexture2D(bool haveUI)
+    public Texture2D CaptureTexture2D(bool haveUI = true)
     {
 
 
