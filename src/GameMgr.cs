@@ -630,7 +630,7 @@ public class GameMgr : MonoBehaviour
         float angle = 0;
         Vector2 lineVector = fromVector - toVector;
         angle = Vector2.Dot((fromVector - xVector).normalized, lineVector.normalized);
-        angle = Mathf.Acos(angle) * 180 / 3.1416926f;
+        angle = Mathf.Acos(angle) * Mathf.Rad2Deg;
 
         return angle;
     }
