@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -18,11 +19,47 @@ public abstract class KitchenWorld : PanelWorld
     /// <summary>The screen point of a point in canvas units (the canvas is centred on the camera).</summary>
     protected static Vector2 Screen(float x, float y) { return new Vector2(640 + x, 360 + y); }
 
+    protected static Vector2 ScreenOf(Transform t) { return Camera.main.WorldToScreenPoint(t.position); }
+
+    /// <summary>A picture the player drags, with a small trigger and the CheckTrigger the steps read.</summary>
+    protected static T Draggable<T>(string name, Transform parent, float x, float y) where T : Component
+    {
+        GameObject go = UI(name, parent, typeof(Image), typeof(DynamicAsset), typeof(T), typeof(CheckTrigger), typeof(BoxCollider2D));
+        go.transform.localPosition = new Vector3(x, y, 0);
+        go.GetComponent<BoxCollider2D>().size = new Vector2(40, 10);
+        return go.GetComponent<T>();
+    }
+
+    /// <summary>A place things are dropped on: a tagged trigger area.</summary>
+    protected static Transform Area(string name, Transform parent, float x, float y, float w, float h, string tag = "Untagged")
+    {
+        GameObject go = UI(name, parent, typeof(Image), typeof(BoxCollider2D));
+        go.tag = tag;
+        go.transform.localPosition = new Vector3(x, y, 0);
+        go.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
+        return go.transform;
+    }
+
+    /// <summary>Drags the object from where it is to a point in canvas units.</summary>
+    protected static void DragTo(Component c, float x, float y)
+    {
+        PointerInput.Drag(c.gameObject, ScreenOf(c.transform), Screen(x, y));
+    }
+
+    protected static void Tap(float x, float y)
+    {
+        Input.Press(Screen(x, y));
+        Engine.Step(1f / 60f);
+    }
+
     protected void Kitchen(int foodID, int ingredients, Func<Transform, GameObject> dish = null)
     {
         GameMgr.foodID = foodID;
         GameMgr.IngredientsCount = ingredients;
         RegisterPanels();
+        GameObject particle = new GameObject("eatParticle");
+        Resources.Register("LANVORO1082/Particle/eatParticle", particle);
+        particle.AddComponent<Particle2DUGUI>();
         LoadScene("MakeFood", () =>
         {
             canvas = Stage();
@@ -54,13 +91,13 @@ public abstract class KitchenWorld : PanelWorld
             eat = UI<EatFoodMgr>("EatFoodMgr", canvas);
             eat.paint = UI<RenderTexturePainter>("paint", canvas);
             eat.paint.GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
-            eat.paint.penTex = new Texture2D(64, 64);
+            eat.paint.penTex = new Texture2D(256, 256);
             eat.paint.gameObject.SetActive(false);
             eat.checkEatOver = eat.paint.gameObject.AddComponent<PaintCompleteChecker>();
             eat._capture = UI<ScreenCapture>("capture", canvas);
             eat._capture.referenceCanvas = canvas.GetComponent<CanvasScaler>();
-            eat.box = UI<BoxCollider2D>("box", canvas);
-            eat.box.size = new Vector2(400, 300);
+            eat.box = new GameObject("box").AddComponent<BoxCollider2D>();
+            eat.box.size = Vector2.zero;
             eat.eatTips = UI("eatTips", canvas, typeof(Image), typeof(DynamicAsset), typeof(Button)).GetComponent<DynamicAsset>();
             eat.eatTips.gameObject.SetActive(false);
 

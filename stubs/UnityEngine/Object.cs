@@ -8,6 +8,8 @@ namespace UnityEngine
 {
     public class Object
     {
+        static int _lastId;
+        internal readonly int _id = ++_lastId;
         internal bool _destroyed;
         string _name = "";
 

@@ -83,7 +83,7 @@ namespace UnityEngine
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                     if (all[i].gameObject != all[j].gameObject && Overlap(shapes[i], shapes[j]))
-                        now.Add((all[i], all[j]));
+                        now.Add(all[i]._id < all[j]._id ? (all[i], all[j]) : (all[j], all[i]));
 
             foreach ((Collider2D a, Collider2D b) in now)
             {
