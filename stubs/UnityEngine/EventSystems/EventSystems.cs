@@ -24,11 +24,13 @@ namespace UnityEngine.EventSystems
         static GameObject _dragged;
         static PointerEventData _data;
 
-        /// <summary>Clicks the button if it is active, enabled and interactable and its image takes
-        /// raycasts, then runs a frame. Returns whether the click went through.</summary>
+        /// <summary>Clicks the button if it is active, enabled, interactable and on screen and its
+        /// image takes raycasts, then runs a frame. Returns whether the click went through.</summary>
         public static bool Click(Button button)
         {
-            bool ok = button.isActiveAndEnabled && button.interactable && Hit(button.gameObject);
+            Vector3 p = Camera.main != null ? Camera.main.WorldToScreenPoint(button.transform.position) : Vector3.zero;
+            bool onScreen = p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+            bool ok = button.isActiveAndEnabled && button.interactable && onScreen && Hit(button.gameObject);
             if (ok) button.onClick.Invoke();
             Engine.Step(1f / 60f);
             return ok;
