@@ -13,20 +13,6 @@ public class HotdogTests : KitchenWorld
     HotdogStep5 s5;
     Transform grill;
 
-    static GameObject Step(string name, Transform parent)
-    {
-        GameObject go = UI(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
-    static T[] Many<T>(int n, System.Func<int, T> make)
-    {
-        T[] list = new T[n];
-        for (int i = 0; i < n; i++) list[i] = make(i);
-        return list;
-    }
-
     void Build()
     {
         Kitchen(0, 6, canvas =>

@@ -46,6 +46,36 @@ public abstract class KitchenWorld : PanelWorld
         PointerInput.Drag(c.gameObject, ScreenOf(c.transform), Screen(x, y));
     }
 
+    /// <summary>A step of a dish: inactive until the one before it hands on.</summary>
+    protected static GameObject Step(string name, Transform parent)
+    {
+        GameObject go = UI(name, parent);
+        go.SetActive(false);
+        return go;
+    }
+
+    protected static Button Next(Transform parent)
+    {
+        Button b = Button("next", parent);
+        b.gameObject.SetActive(false);
+        return b;
+    }
+
+    protected static T[] Many<T>(int n, Func<int, T> make)
+    {
+        T[] list = new T[n];
+        for (int i = 0; i < n; i++) list[i] = make(i);
+        return list;
+    }
+
+    /// <summary>Holds the drag on the object and moves it back and forth around a point for a while.</summary>
+    protected static void Scrub(Component c, float x, float y, int frames)
+    {
+        PointerInput.BeginDrag(c.gameObject, ScreenOf(c.transform));
+        for (int i = 0; i <= frames; i++) PointerInput.MoveDrag(Screen(x + i % 7 * 5 - 15, y));
+        PointerInput.EndDrag();
+    }
+
     protected static void Tap(float x, float y)
     {
         Input.Press(Screen(x, y));
@@ -78,7 +108,7 @@ public abstract class KitchenWorld : PanelWorld
             mgr.handMove = UI("handMove", canvas).transform;
             mgr.handSelect = UI("handSelect", canvas).transform;
             mgr.btnHome = Button("btnHome", canvas).transform;
-            mgr.foodLock = UI<LockItem>("foodLock", canvas);
+            mgr.foodLock = UI<LockItem>("foodLock", UI("lockIcon", canvas).transform);
 
             menu = UI<MenuListMgr>("MenuListMgr", canvas);
             menu.btnMenu = Button("btnMenu", canvas);

@@ -9,27 +9,6 @@ public class TacoTests : KitchenWorld
     TacoStep2 s2;
     TacoStep3 s3;
 
-    static GameObject Step(string name, Transform parent)
-    {
-        GameObject go = UI(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
-    static Button Next(Transform parent)
-    {
-        Button b = Button("next", parent);
-        b.gameObject.SetActive(false);
-        return b;
-    }
-
-    static T[] Many<T>(int n, System.Func<int, T> make)
-    {
-        T[] list = new T[n];
-        for (int i = 0; i < n; i++) list[i] = make(i);
-        return list;
-    }
-
     void Build()
     {
         Kitchen(1, 5, canvas =>
