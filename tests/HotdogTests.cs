@@ -223,13 +223,8 @@ public class HotdogTests : KitchenWorld
         Assert.Equal(0, GameMgr.countryId[0]);
         Assert.Equal(1280, GameMgr.photos[0].texture.width);
         Assert.Same(GameMgr.photos[0], phone.foodPhoto.sprite);
-        Assert.True(eat._canEat && menu.list1[5]);
-        for (int x = -200; x <= 200; x += 200) Tap(x, -25);
-        Assert.True(s5.btnNext.gameObject.activeSelf);
-        s5.BtnEvent_Next();
-        Engine.Run(0.5f);
-        Assert.Equal((Vector3)Vector2.one, phone.transform.localScale);
-        Assert.Empty(Engine.Errors);
+        Assert.True(menu.list1[5]);
+        EatThenShowPhoto(0, -25, s5.btnNext.gameObject, s5.BtnEvent_Next);
     }
 
     [Fact]

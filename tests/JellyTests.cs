@@ -14,12 +14,6 @@ public class JellyTests : KitchenWorld
     JellyStep6 s6;
     JellyStep7 s7;
 
-    static Transform At(Transform t, float x, float y)
-    {
-        t.localPosition = new Vector3(x, y, 0);
-        return t;
-    }
-
     static ScrollRect Bar(string name, Transform parent, float x)
     {
         ScrollRect sr = UI<ScrollRect>(name, parent);
@@ -295,13 +289,7 @@ public class JellyTests : KitchenWorld
         Engine.Step(1f / 60f);
         Assert.Single(GameMgr.photos);
         Assert.NotNull(GameMgr.photos2[0]);
-        Assert.True(eat._canEat);
-        for (int x = -170; x <= 170; x += 170) Tap(x, -137);
-        Assert.True(s7.btnNext.activeSelf);
-        s7.BtnEvent_Next();
-        Engine.Run(0.5f);
-        Assert.Equal((Vector3)Vector2.one, phone.transform.localScale);
-        Assert.Empty(Engine.Errors);
+        EatThenShowPhoto(0, -137, s7.btnNext, s7.BtnEvent_Next);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// What the MakeFood scene holds around the dishes: the LaunchPic kept from the launcher, the
@@ -44,6 +45,24 @@ public abstract class KitchenWorld : PanelWorld
     protected static void DragTo(Component c, float x, float y)
     {
         PointerInput.Drag(c.gameObject, ScreenOf(c.transform), Screen(x, y));
+    }
+
+    protected static Transform At(Transform t, float x, float y)
+    {
+        t.localPosition = new Vector3(x, y, 0);
+        return t;
+    }
+
+    /// <summary>Three bites along the box until Next comes back, then Next shows the photo popup.</summary>
+    protected void EatThenShowPhoto(float x, float y, GameObject next, Action pressNext)
+    {
+        Assert.True(eat._canEat);
+        for (int i = -1; i <= 1; i++) Tap(x + i * 170, y);
+        Assert.True(next.activeSelf);
+        pressNext();
+        Engine.Run(0.5f);
+        Assert.Equal((Vector3)Vector2.one, phone.transform.localScale);
+        Assert.Empty(Engine.Errors);
     }
 
     /// <summary>A step of a dish: inactive until the one before it hands on.</summary>

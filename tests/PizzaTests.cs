@@ -13,12 +13,6 @@ public class PizzaTests : KitchenWorld
     PizzaStep6 s6;
     PizzaStep7 s7;
 
-    static Transform At(Transform t, float x, float y)
-    {
-        t.localPosition = new Vector3(x, y, 0);
-        return t;
-    }
-
     static T Button<T>(Component c) where T : Component { return c.gameObject.AddComponent<T>(); }
 
     void Build()

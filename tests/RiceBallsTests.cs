@@ -15,12 +15,6 @@ public class RiceBallsTests : KitchenWorld
     RiceBallsStep7 s7;
     RiceBallsStep8 s8;
 
-    static Transform At(Transform t, float x, float y)
-    {
-        t.localPosition = new Vector3(x, y, 0);
-        return t;
-    }
-
     static ScrollRect Bar(string name, Transform parent)
     {
         ScrollRect sr = UI<ScrollRect>(name, parent);

@@ -197,13 +197,7 @@ public class TacoTests : KitchenWorld
         Engine.Run(1.1f);
         Assert.Single(GameMgr.photos);
         Assert.Equal(new Rect(16.7f, 38f, 600, 817), GameMgr.phptoRect[0]);
-        Assert.True(eat._canEat);
-        for (int x = -176; x <= 224; x += 200) Tap(x, -137);
-        Assert.True(s3.btnNext.gameObject.activeSelf);
-        s3.BtnEvent_Next();
-        Engine.Run(0.5f);
-        Assert.Equal((Vector3)Vector2.one, phone.transform.localScale);
-        Assert.Empty(Engine.Errors);
+        EatThenShowPhoto(24, -137, s3.btnNext.gameObject, s3.BtnEvent_Next);
     }
 
     [Fact]

@@ -52,12 +52,11 @@ namespace DG.Tweening
             return Make(t, () => t.localScale, v => t.localScale = new Vector3(t.localScale.x, v.y, t.localScale.z), new Vector3(0, to, 0), duration);
         }
 
-        /// <summary>Fast turns the shortest way to the angles; FastBeyond360 goes the whole way.</summary>
+        /// <summary>Fast turns the shortest way to the angles.</summary>
         public static Tweener DOLocalRotate(this Transform t, Vector3 to, float duration, RotateMode mode = RotateMode.Fast)
         {
             Tweener tw = Make(t, () => t.localEulerAngles, v => t.localEulerAngles = v, to, duration);
-            if (mode == RotateMode.Fast)
-                tw.endFromStart = from => new Vector3(from.x + Mathf.DeltaAngle(from.x, to.x), from.y + Mathf.DeltaAngle(from.y, to.y), from.z + Mathf.DeltaAngle(from.z, to.z));
+            tw.endFromStart = from => new Vector3(from.x + Mathf.DeltaAngle(from.x, to.x), from.y + Mathf.DeltaAngle(from.y, to.y), from.z + Mathf.DeltaAngle(from.z, to.z));
             return tw;
         }
 

@@ -11,7 +11,7 @@ namespace DG.Tweening
 
     public enum Ease { Unset, Linear, OutQuad, OutBack, OutBounce }
     public enum LoopType { Restart, Yoyo }
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { Fast }
 
     public abstract class Tween
     {
@@ -24,10 +24,8 @@ namespace DG.Tweening
         internal bool started, killed, paused;
         internal int createdFrame;
 
-        public bool IsPlaying() { return !killed && !paused; }
         public void Play() { paused = false; }
         public void Pause() { paused = true; }
-        public void Kill() { killed = true; }
 
         /// <summary>Takes the start value; called when the tween starts after its delay.</summary>
         internal abstract void Begin();

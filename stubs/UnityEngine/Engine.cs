@@ -310,8 +310,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-
         internal static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (Coroutine co in _coroutines) if (co.owner == (object)mb) co.done = true;
@@ -322,7 +320,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float timeScale = 1f;
     }
 
     public class YieldInstruction { }
@@ -349,7 +346,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)]

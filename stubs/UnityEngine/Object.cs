@@ -30,23 +30,11 @@ namespace UnityEngine
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name; }
 
-        /// <summary>Deep copy of a GameObject's hierarchy (or of a component's GameObject),
-        /// references inside it pointing at the copies; the copy is named name + "(Clone)".</summary>
-        public static Object Instantiate(Object original)
+        /// <summary>Deep copy of a GameObject's hierarchy, references inside it pointing at the
+        /// copies; the copy is named name + "(Clone)".</summary>
+        public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is GameObject go) return Cloner.Clone(go, null);
-            if (original is Component c) return Cloner.Clone(c.gameObject, c);
-            return original;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : (copy as Component).transform;
-            t.SetParent(parent, false);
-            return copy;
+            return original is GameObject go ? (T)(Object)Cloner.Clone(go) : original;
         }
 
         /// <summary>Destroys the object at the end of the frame, or t seconds later.</summary>
@@ -56,14 +44,6 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go) go.transform.root.gameObject._keep = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Engine.AllLive())
-                foreach (Component c in go._components)
-                    if (c is T t && go.activeInHierarchy) return t;
-            return null;
         }
     }
 
@@ -137,26 +117,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            Collect(transform, list, includeInactive);
-            return list.ToArray();
-        }
-
-        static void Collect<T>(Transform t, List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
-            list.AddRange(t.gameObject.GetComponents<T>());
-            foreach (Transform child in t._children) Collect(child, list, includeInactive);
-        }
-
         /// <summary>The first active object in the scene with this name.</summary>
         public static GameObject Find(string name)
         {
@@ -179,8 +139,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
     }
 
     public class Behaviour : Component
@@ -209,15 +167,12 @@ namespace UnityEngine
 
         /// <summary>Runs the routine to its first yield at once; does nothing on an inactive object.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>Deep copy for Instantiate: objects, components and the fields of MonoBehaviours.</summary>
     static class Cloner
     {
-        public static Object Clone(GameObject source, Component wanted)
+        public static GameObject Clone(GameObject source)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(source, null, map);
@@ -228,7 +183,7 @@ namespace UnityEngine
             copy._keep = false;
             // Keep the copy out of the scene until it is whole, then wake it as Unity does.
             Engine.Refresh(copy.transform);
-            return wanted != null ? map[wanted] : copy;
+            return copy;
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)

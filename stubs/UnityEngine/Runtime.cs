@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
     }
 
     public enum RuntimePlatform { WindowsEditor, OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
@@ -37,7 +36,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -147,13 +145,10 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { _values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return _values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static void SetFloat(string key, float value) { _values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0) { return _values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static void SetString(string key, string value) { _values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return _values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void DeleteAll() { _values.Clear(); }
-        public static void Save() { }
     }
 
     public class AndroidJavaObject

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Transform and RectTransform. Rotation is applied about z only;
 // x and y angles are kept as set.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -104,8 +103,6 @@ namespace UnityEngine
             return null;
         }
 
-        public int GetSiblingIndex() { return _parent != null ? _parent._children.IndexOf(this) : 0; }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -116,8 +113,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
         internal virtual void CopyTo(Transform t)
         {
@@ -131,8 +126,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 
         /// <summary>The rectangle in local space, around the pivot.</summary>
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }

@@ -61,13 +61,9 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public bool horizontal = true;
-        public bool vertical = true;
     }
 
-    public class CanvasScaler : MonoBehaviour
-    {
-        public Vector2 referenceResolution = new Vector2(1280, 720);
-    }
+    public class CanvasScaler : MonoBehaviour { }
 
     public class HorizontalLayoutGroup : MonoBehaviour { }
 }
