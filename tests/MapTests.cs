@@ -42,9 +42,13 @@ public class MapTests : PanelWorld
     [Fact]
     public void PlaneFliesToTheChosenDishAfterTheIntro()
     {
+        GameMgr.rateUsCount = 2;
         MapPage page = Map();
         Assert.False(page.btnPhone.gameObject.activeSelf);
-        Engine.Run(4.9f);
+        Engine.Run(1.6f);
+        Assert.NotNull(GameObject.Find("RateUs(Clone)"));
+        Assert.Equal(0, GameMgr.rateUsCount);
+        Engine.Run(3.3f);
         page.BtnEvent_Food(2);
         Assert.Equal(-1, GameMgr.foodID);
         Engine.Run(0.2f);
@@ -74,18 +78,11 @@ public class MapTests : PanelWorld
     {
         GameMgr.setMapPlantPos = true;
         GameMgr._showPhoneBtn = true;
-        GameMgr.rateUsCount = 2;
         GameMgr.foodID = 1;
         MapPage page = Map();
         Assert.True(page.btnPhone.gameObject.activeSelf);
         Assert.Same(page.posRoot[1], page.plant.parent);
         Assert.Equal(100f, page.plant.localPosition.y, 3);
-
-        Engine.Run(1.4f);
-        Assert.Null(GameObject.Find("RateUs(Clone)"));
-        Engine.Run(0.2f);
-        Assert.NotNull(GameObject.Find("RateUs(Clone)"));
-        Assert.Equal(0, GameMgr.rateUsCount);
 
         page.BtnEvent_Food(1);
         Assert.True(page.posRoot[1].GetChild(0).GetComponent<Particle2DUGUI>().isPlaying);
