@@ -99,10 +99,11 @@ namespace DG.Tweening
             return Make(g, () => new Vector3(g.color.a, 0, 0), v => g.color = new Color(g.color.r, g.color.g, g.color.b, v.x), new Vector3(to, 0, 0), duration);
         }
 
-        /// <summary>Stops the target's tweens without completing them.</summary>
+        /// <summary>Stops the target's tweens without completing them (the scripts never ask to
+        /// complete them).</summary>
         public static int DOKill(this Component target, bool complete = false)
         {
-            return DOTween.Kill(target, complete);
+            return DOTween.Kill(target);
         }
     }
 

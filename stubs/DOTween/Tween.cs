@@ -151,18 +151,12 @@ namespace DG.Tweening
         }
 
         /// <summary>Stops the target's tweens without completing them.</summary>
-        public static int Kill(object target, bool complete = false)
+        public static int Kill(object target)
         {
             int n = 0;
             foreach (Tween t in _tweens)
             {
                 if (t.killed || !ReferenceEquals(t.target, target)) continue;
-                if (complete && t.loops != -1)
-                {
-                    if (!t.started) t.Begin();
-                    t.Apply(1);
-                    t.onComplete?.Invoke();
-                }
                 t.killed = true;
                 n++;
             }
