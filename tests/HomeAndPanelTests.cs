@@ -60,10 +60,7 @@ public class ShopTests : PanelWorld
 
     ShopManager Shop()
     {
-        RegisterPanels();
-        Transform canvas = null;
-        LoadScene("Home", () => canvas = Stage());
-        ShopManager shop = GameMgr.LoadShop(canvas, new Vector3(0, 1200, 0), Vector3.one);
+        ShopManager shop = GameMgr.LoadShop(PanelScene(), new Vector3(0, 1200, 0), Vector3.one);
         Engine.Run(2f);
         return shop;
     }
@@ -257,10 +254,7 @@ public class RateUsTests : PanelWorld
 {
     RateUSManager Open()
     {
-        RegisterPanels();
-        Transform canvas = null;
-        LoadScene("Home", () => canvas = Stage());
-        RateUSManager rate = GameMgr.LoadRateUs(canvas, new Vector3(0, 1200, 0), Vector3.one);
+        RateUSManager rate = GameMgr.LoadRateUs(PanelScene(), new Vector3(0, 1200, 0), Vector3.one);
         Engine.Run(2f);
         return rate;
     }

@@ -26,6 +26,15 @@ public abstract class PanelWorld : World
         return canvas;
     }
 
+    /// <summary>The panels registered and a scene holding only the stage they open on; returns its canvas.</summary>
+    protected static Transform PanelScene()
+    {
+        RegisterPanels();
+        Transform canvas = null;
+        LoadScene("Home", () => canvas = Stage());
+        return canvas;
+    }
+
     static GameObject Prefab(string name)
     {
         GameObject root = new GameObject(name, typeof(RectTransform));
