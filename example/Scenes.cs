@@ -49,7 +49,8 @@ public static class Scenes
     {
         Transform canvas = Canvas();
         HomePage page = UI("HomePage", canvas, typeof(HomePage)).GetComponent<HomePage>();
-        page.mask_1 = UI("mask_1", canvas, typeof(Image));
+        // The mask the shop and rate-us panels hide on close: the first child of MaskCanvas.
+        page.mask_1 = UI("mask_1", new GameObject("MaskCanvas").transform, typeof(Image));
         page.mask_1.SetActive(false);
         page.logo = UI("logo", canvas, typeof(Image)).transform;
         page.logo.localPosition = new Vector3(0, 900, 0);
@@ -65,8 +66,6 @@ public static class Scenes
         page.btnStore.onClick.AddListener(page.BtnEvent_Store);
         page.btnRateUs.onClick.AddListener(page.BtnEvent_RateUS);
         page.btnPrivacy.onClick.AddListener(page.BtnEvent_PrivacyPolicy);
-        GameObject mask = new GameObject("MaskCanvas");
-        UI("mask", mask.transform, typeof(Image)).SetActive(false);
         return page;
     }
 

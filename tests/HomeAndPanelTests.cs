@@ -36,19 +36,26 @@ public class HomePageTests : PanelWorld
     }
 
     [Fact]
-    public void StoreRateUsAndPrivacyOpenTheirPanels()
+    public void StoreRateUsAndPrivacyOpenTheirPanelsAndClosingLiftsTheMask()
     {
         HomePage page = Home();
         PointerInput.Click(page.btnStore);
-        PointerInput.Click(page.btnRateUs);
         PointerInput.Click(page.btnPrivacy);
         Engine.Run(2f);
-
         Assert.True(page.mask_1.activeSelf);
-        Assert.NotNull(page.tipsRoot.Find("Shop(Clone)"));
-        Assert.NotNull(page.tipsRoot.Find("RateUs(Clone)"));
-        Assert.Equal(0f, page.tipsRoot.Find("Shop(Clone)").localPosition.y, 2);
+        Transform shop = page.tipsRoot.Find("Shop(Clone)");
+        Assert.Equal(0f, shop.localPosition.y, 2);
         Assert.Equal(new[] { "https://www.studio.example/privacy/" }, Application.openedUrls.ToArray());
+        shop.GetComponent<ShopManager>().BtnEvent_HideShop();
+        Engine.Run(2f);
+        Assert.False(page.mask_1.activeSelf);
+
+        PointerInput.Click(page.btnRateUs);
+        Engine.Run(2f);
+        Assert.True(page.mask_1.activeSelf);
+        page.tipsRoot.Find("RateUs(Clone)").GetComponent<RateUSManager>().BtnEvent_NotNow();
+        Engine.Run(2f);
+        Assert.False(page.mask_1.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 }
