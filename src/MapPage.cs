@@ -90,13 +90,8 @@ public class MapPage : MonoBehaviour
                     PlayAirSmoke(false);
                 });
         }
-        else
-        {
-            // When returning from a photo, the plane is already docked at the last dish, so input
-            // is enabled at once.
-            map.enabled = true;
-            _selFood = false;
-        }
+        // When returning from a photo, input was never closed, so a flight a tap has started
+        // keeps it closed.
     }
 
     void PlantFly(int id)

@@ -91,6 +91,24 @@ public class MapTests : PanelWorld
     }
 
     [Fact]
+    public void OnAReturnVisitASecondTapDuringTheFlightIsIgnored()
+    {
+        GameMgr.setMapPlantPos = true;
+        GameMgr.foodID = 2;
+        MapPage page = Map();
+        page.BtnEvent_Food(3);
+        Engine.Run(2f);
+        page.BtnEvent_Food(4);
+        Assert.False(page.map.enabled);
+
+        Engine.Run(0.8f);
+        Assert.Equal("MakeFood", SceneManager.GetActiveScene().name);
+        Assert.Equal(3, GameMgr.foodID);
+        Assert.Equal(6, GameMgr.IngredientsCount);
+        Assert.Equal("food1.0_core_sweetdumplings", GameMgr.moudleName);
+    }
+
+    [Fact]
     public void HomeGoesBackWithTheLaunchPicture()
     {
         MapPage page = Map();
