@@ -95,9 +95,9 @@ public class TacoStep2 : MonoBehaviour
             _tacoCount++;
             fill.fillAmount = _tacoCount / 17f;
         }
+        // The checks below run only on a tick that advanced the count, so each value is met once.
+        else return;
 
-        // These checks run on every tick, even when not frying, but a count that is not advancing
-        // meets each value only on the tick it was reached.
         if (_tacoCount == 5)
         {
             taco1.url = "LANVORO1082/MakeFood/Taco/Step2/taco2.png";
@@ -197,6 +197,7 @@ public class TacoStep2 : MonoBehaviour
             _tacoCount++;
             fill.fillAmount = _tacoCount / 17f;
         }
+        else return;
 
         if (_tacoCount == 5)
         {

@@ -155,12 +155,19 @@ public class TacoTests : KitchenWorld
         Assert.True(s1.tacoOK.gameObject.activeSelf && s1.btnNext.gameObject.activeSelf && menu.list2[0]);
 
         FryShell();
-        Engine.Run(12.5f);
-        Assert.Equal("LANVORO1082/MakeFood/Taco/Step2/taco4.png", s2.dragTaco1.GetComponent<DynamicAsset>().url);
+        DynamicAsset shell = s2.dragTaco1.GetComponent<DynamicAsset>();
+        for (int i = 0; i < 900 && shell.url != "LANVORO1082/MakeFood/Taco/Step2/taco4.png"; i++) Engine.Step(1f / 60f);
+        Engine.Run(0.9f);
+        Assert.True(mgr.handClick.gameObject.activeSelf);
         Assert.True(PointerInput.Click(s2.btnClamp));
         Engine.Run(1.1f);
         Assert.Same(s2.plate1, s2.dragTaco1.transform.parent);
         Assert.True(s2.btnNext.gameObject.activeSelf);
+        int dings = Effects().FindAll(e => e.EndsWith("Ding")).Count;
+        Engine.Run(3f);
+        Assert.Equal(dings, Effects().FindAll(e => e.EndsWith("Ding")).Count);
+        Assert.Equal(800f, s2.btnClamp.transform.localPosition.x, 1);
+        Assert.False(mgr.handClick.gameObject.activeSelf);
         s2.BtnEvent_Next();
 
         Engine.Run(1.6f);
