@@ -321,4 +321,22 @@ public class JellyTests : KitchenWorld
         Assert.True(s3.btnNext.activeSelf);
         Assert.Equal("MLABS1082/MakeFood/Jelly/Step3/off.png", s3.btnStwich.GetComponent<DynamicAsset>().url);
     }
+
+    [Fact]
+    public void QuickRetryInTheSecondFreezeClearsTheIce()
+    {
+        Build();
+        JellyMgr.mgr._model = 1;
+        JellyMgr.mgr.steps[0].SetActive(false);
+        JellyMgr.mgr.steps[5].SetActive(true);
+        Engine.Run(1.2f);
+        s6.BtnEvent_Door();
+        Engine.Run(1.1f);
+        Assert.True(PointerInput.Click(s6.btnStwich));
+        for (int i = 0; i < 900 && s6.ice.color.a == 0; i++) Engine.Step(1f / 60f);
+        Engine.Run(0.2f);
+        Assert.True(PointerInput.Click(s6.btnStwich));
+        Engine.Run(0.5f);
+        Assert.Equal(0f, s6.ice.color.a);
+    }
 }
