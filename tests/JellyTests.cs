@@ -292,17 +292,25 @@ public class JellyTests : KitchenWorld
         EatThenShowPhoto(0, -137, s7.btnNext, s7.BtnEvent_Next);
     }
 
+    /// <summary>Opens the freezer step (index 2 or 5) with the given mould, closes its door and
+    /// presses its switch.</summary>
+    void StartFreezing(int step, int model)
+    {
+        Build();
+        JellyMgr.mgr._model = model;
+        JellyMgr.mgr.steps[0].SetActive(false);
+        JellyMgr.mgr.steps[step].SetActive(true);
+        Engine.Run(1.2f);
+        dynamic f = step == 2 ? (Component)s3 : s6;
+        f.BtnEvent_Door();
+        Engine.Run(1.1f);
+        Assert.True(PointerInput.Click((Button)f.btnStwich));
+    }
+
     [Fact]
     public void FreezerSwitchWorksOnlyInItsWindow()
     {
-        Build();
-        JellyMgr.mgr._model = 2;
-        JellyMgr.mgr.steps[0].SetActive(false);
-        JellyMgr.mgr.steps[2].SetActive(true);
-        Engine.Run(1.2f);
-        s3.BtnEvent_Door();
-        Engine.Run(1.1f);
-        Assert.True(PointerInput.Click(s3.btnStwich));
+        StartFreezing(2, 2);
         Engine.Run(10f);
         Assert.False(PointerInput.Click(s3.btnStwich));
         Engine.Run(3.4f);
@@ -325,14 +333,7 @@ public class JellyTests : KitchenWorld
     [Fact]
     public void QuickRetryInTheSecondFreezeClearsTheIce()
     {
-        Build();
-        JellyMgr.mgr._model = 1;
-        JellyMgr.mgr.steps[0].SetActive(false);
-        JellyMgr.mgr.steps[5].SetActive(true);
-        Engine.Run(1.2f);
-        s6.BtnEvent_Door();
-        Engine.Run(1.1f);
-        Assert.True(PointerInput.Click(s6.btnStwich));
+        StartFreezing(5, 1);
         for (int i = 0; i < 900 && s6.ice.color.a == 0; i++) Engine.Step(1f / 60f);
         Engine.Run(0.2f);
         Assert.True(PointerInput.Click(s6.btnStwich));
