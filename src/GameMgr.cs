@@ -563,9 +563,10 @@ public class GameMgr : MonoBehaviour
     /// <param name="path"></param>
     public static void SetPicNum(int num, DynamicAsset[] img,string path)
     {
-        // Using ',' grouping and '.' decimals, 12345 becomes "12,345.00", then "12d345.00", then
-        // "12d345"; each character selects path + char + ".png".
-        string count = num.ToString("N");
+        // The invariant culture groups with ',' and marks decimals with '.' on any device, so 12345
+        // becomes "12,345.00", then "12d345.00", then "12d345"; each character selects path + char
+        // + ".png".
+        string count = num.ToString("N", System.Globalization.CultureInfo.InvariantCulture);
         count = count.Replace(",", "d");
         count = count.Substring(0, count.Length - 3);       
         GameMgr.Log("数字：" + count);

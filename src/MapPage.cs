@@ -22,9 +22,10 @@ public class MapPage : MonoBehaviour
 
     void Awake()
     {
-        // GameObject.Find returns null when no LaunchPic object exists, so GetComponent would
-        // throw before the null check is reached.
-        LaunchPic lp = GameObject.Find("LaunchPic").GetComponent<LaunchPic>();
+        // GameObject.Find returns null when no LaunchPic object exists, so it is checked before
+        // GetComponent.
+        GameObject lpObj = GameObject.Find("LaunchPic");
+        LaunchPic lp = lpObj != null ? lpObj.GetComponent<LaunchPic>() : null;
         if (lp != null)
         {
             lp.ShowPicWithNoAds();
@@ -97,8 +98,9 @@ public class MapPage : MonoBehaviour
     void PlantFly(int id)
     {
         // Detach from the dish marker SetPlantPos may have parented it to, so DOMove below uses
-        // map space.
+        // map space, and stop the docked bob so it does not fight the flight.
         plant.parent = transform;
+        plant.DOKill();
 
         // Face right (scale x 1) when the target id is not below the current foodID, else mirror
         // to face left. This is read before BtnEvent_Food overwrites foodID.

@@ -5,15 +5,18 @@ using Xunit;
 
 public class MapTests : PanelWorld
 {
-    MapPage Map()
+    MapPage Map(bool launchPic = true)
     {
         RegisterPanels();
         MapPage page = null;
         LoadScene("SelectPage", () =>
         {
             Transform canvas = Stage();
-            LaunchPic launch = new GameObject("LaunchPic").AddComponent<LaunchPic>();
-            launch.pic = UI("pic", launch.transform);
+            if (launchPic)
+            {
+                LaunchPic launch = new GameObject("LaunchPic").AddComponent<LaunchPic>();
+                launch.pic = UI("pic", launch.transform);
+            }
             page = UI<MapPage>("MapPage", canvas);
             page.map = UI<ScrollRect>("map", page.transform);
             page.map.content = UI("content", page.map.transform).GetComponent<RectTransform>();
@@ -43,7 +46,9 @@ public class MapTests : PanelWorld
     public void PlaneFliesToTheChosenDishAfterTheIntro()
     {
         GameMgr.rateUsCount = 2;
-        MapPage page = Map();
+        // No launch picture survives into this map: Awake must not throw for its absence.
+        MapPage page = Map(launchPic: false);
+        Assert.Empty(Engine.Errors);
         Assert.False(page.btnPhone.gameObject.activeSelf);
         Engine.Run(1.6f);
         Assert.NotNull(GameObject.Find("RateUs(Clone)"));
@@ -96,7 +101,11 @@ public class MapTests : PanelWorld
         GameMgr.setMapPlantPos = true;
         GameMgr.foodID = 2;
         MapPage page = Map();
+        Engine.Run(0.5f);
+        Vector3 docked = page.transform.InverseTransformPoint(page.plant.position);
         page.BtnEvent_Food(3);
+        Engine.Step(1f / 60f);
+        Assert.InRange(page.plant.localPosition.y, docked.y - 5, docked.y + 5);
         Engine.Run(2f);
         page.BtnEvent_Food(4);
         Assert.False(page.map.enabled);
@@ -199,7 +208,11 @@ public class NumberSceneTests : PanelWorld
         Assert.False(test.imgList[6].gameObject.activeSelf);
         Assert.True(test.sliderList[0].handleRect.gameObject.activeSelf);
 
-        GameMgr.SetPicNum(12345, test.imgList, "p/");
+        // A locale that groups with '.' and marks decimals with ',' shows the same digits.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { GameMgr.SetPicNum(12345, test.imgList, "p/"); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         string shown = "";
         foreach (DynamicAsset d in test.imgList) if (d.gameObject.activeSelf) shown += d.url.Substring(2, 1);
         Assert.Equal("12d345", shown);
