@@ -92,6 +92,9 @@ public class ScreenCapture : MonoBehaviour
         RenderTexture.active = renderT;
         texT2d.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         texT2d.Apply();
+        // The temporary texture from Capture is done with once read: stop reading from it and free it.
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(renderT);
         GameMgr.Log("renderT.width" + renderT.width+"renderT.height"+renderT.height);
         return texT2d;
 

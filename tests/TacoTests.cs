@@ -203,6 +203,7 @@ public class TacoTests : KitchenWorld
         s3.BtnEvent_Next();
         Engine.Run(1.1f);
         Assert.Single(GameMgr.photos);
+        Assert.Null(RenderTexture.active);
         Assert.Equal(new Rect(16.7f, 38f, 600, 817), GameMgr.phptoRect[0]);
         EatThenShowPhoto(24, -137, s3.btnNext.gameObject, s3.BtnEvent_Next);
     }

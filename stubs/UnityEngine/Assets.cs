@@ -38,6 +38,9 @@ namespace UnityEngine
         {
             return new RenderTexture(width, height, depthBuffer, format);
         }
+
+        /// <summary>Gives a temporary texture back; a blank one holds nothing to free.</summary>
+        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public class Sprite : Object
