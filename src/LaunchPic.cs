@@ -35,18 +35,21 @@ public class LaunchPic : MonoBehaviour
             success = PluginManager.Instance.adsPlugin.ShowAd((int)AdType.Native);
         }
 
-        // With no ad the picture hides after 1.5 s; otherwise it hides when the ad is removed. A
-        // handler is added on every call.
+        // With no ad the picture hides after 1.5 s; otherwise it hides when the ad is removed. The
+        // handler removes itself then, so later ad removals leave the picture alone.
         if (!success)
         {
             StartCoroutine(HideLuanchPic());
         }else
         {
-            PluginManager.Instance.OnAdsWillRemoveHandler += (AdType a) => {
-                pic.SetActive(false);
-                Debug.Log("关闭launchPic");
-            };
+            PluginManager.Instance.OnAdsWillRemoveHandler += OnAdsWillRemove;
         }      
+    }
+    void OnAdsWillRemove(AdType a)
+    {
+        PluginManager.Instance.OnAdsWillRemoveHandler -= OnAdsWillRemove;
+        pic.SetActive(false);
+        Debug.Log("关闭launchPic");
     }
     public void ShowPicWithNoAds()
     {

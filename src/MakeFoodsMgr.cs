@@ -93,6 +93,8 @@ public class MakeFoodsMgr : MonoBehaviour
 
     public void HandPromptSelect(Vector2 pos, float start, float end, LoopType type = LoopType.Yoyo)
     {
+        // As in HandPromptMove, the old loop is killed so a second one does not stack on the hand.
+        handSelect.DOKill();
         handSelect.gameObject.SetActive(true);
         handSelect.localPosition = pos;
         handSelect.localEulerAngles = new Vector3(0, 0, start);

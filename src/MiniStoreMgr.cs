@@ -132,7 +132,8 @@ public class MiniStoreMgr : MonoBehaviour
             bool isLoder = PluginManager.Instance.ShowRewardAdOrShowCrossIfRewardNotReady((name, amount, skip) =>
             {
                 OnAdsRewardHandler(name, amount, skip);
-                BtnEvent_HideStore();
+                // The store was hidden on the tap and is destroyed 1.2 s later; a longer ad finds it gone.
+                if (this) BtnEvent_HideStore();
             });
             if (!isLoder)
             {

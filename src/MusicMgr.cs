@@ -58,6 +58,8 @@ public class MusicMgr : MonoBehaviour
 
 
         }
+        // While another protected sound plays, this call leaves the stop and the flag to it.
+        else yield break;
         yield return new WaitForSeconds(duration);
         StopOnceM(audioPath);
         _isPlayOnceM = false;

@@ -50,7 +50,6 @@ public class RateUSManager : MonoBehaviour {
         ShowWin(false);
         GameMgr.Log("确认");
         PluginManager.Instance.internalSDk.rateUs();
-        ShowWin(false);
     }
 
     public void BtnEvent_Yes()
