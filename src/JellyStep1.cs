@@ -280,7 +280,8 @@ public class JellyStep1 : MonoBehaviour
                 _setMenu = true;
                 MenuListMgr.mgr.SetBoolList(MenuListMgr.mgr.list5, 0, true);
             }
-            btnNext.gameObject.SetActive(true);
+            // A drop that lands after Next has moved on to the hourglass leaves Next hidden.
+            if (_nextStep == 1) btnNext.gameObject.SetActive(true);
         });
     }
 

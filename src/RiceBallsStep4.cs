@@ -127,12 +127,13 @@ public class RiceBallsStep4 : MonoBehaviour
                     }
                     else
                     {
-                        // Resetting these lets the next ball be picked; _stickIn is cleared
-                        // because the stick left the trigger without an exit event being relied
-                        // on.
+                        // Resetting these lets the next ball be picked, its press picture starting
+                        // at the first stage again; _stickIn is cleared because the stick left the
+                        // trigger without an exit event being relied on.
                         _isPress = false;
                         _stickIn = false;
                         _pressCount = 0;
+                        press.url = "MLABS1082/MakeFood/RiceBalls/Step4/press/1/" + RiceBallsMgr.mgr._juice + ".png";
                     }
                 });
             }

@@ -82,7 +82,9 @@ public class TacoStep1 : MonoBehaviour
     public void BtnEvent_Type(Transform btn)
     {
         MusicMgr.PlayOnceM("Sparkle Pop Bonus");
-        btn.GetComponent<Button>().interactable = false;
+        // Both type buttons are disabled, so a click on the other one before they hide is ignored.
+        typeBtn0.GetComponent<Button>().interactable = false;
+        typeBtn1.GetComponent<Button>().interactable = false;
         btn.transform.GetChild(0).GetComponent<Particle2DUGUI>().Play();
         GameMgr.BtnOnClickAnimation(btn);
         // The button's GameObject name must be the type number as text, "0" or "1"; any other name

@@ -223,8 +223,11 @@ public class JellyTests : KitchenWorld
         s1.BtnEvent_Flower(2);
         Engine.Run(1.3f);
         Assert.True(menu.list5[0]);
+        s1.BtnEvent_Flower(5);
         s1.BtnEvent_Next();
-        Engine.Run(3.1f + 11.8f);
+        Engine.Run(1.3f);
+        Assert.False(s1.btnNext.activeSelf);
+        Engine.Run(1.8f + 11.8f);
         Assert.Equal(new Rect(-76, -215, 150, 240), s1.up.maskSize);
         Assert.True(s1.down.maskSize.y >= -160.5f);
         s1.BtnEvent_Next();

@@ -337,6 +337,7 @@ public class RiceBallsTests : KitchenWorld
         s4.BtnEvent_Ball(s4.balls[1].transform);
         Engine.Run(1.6f);
         Assert.False(s4.balls[1].gameObject.activeSelf);
+        Assert.Equal("MLABS1082/MakeFood/RiceBalls/Step4/press/1/5.png", s4.press.url);
 
         RiceBallsMgr.mgr.steps[3].SetActive(false);
         RiceBallsMgr.mgr.steps[4].SetActive(true);

@@ -33,6 +33,7 @@ public class TacoTests : KitchenWorld
         {
             b.localScale = Vector3.zero;
             UI<Particle2DUGUI>("p", b);
+            b.GetComponent<Button>().onClick.AddListener(() => s1.BtnEvent_Type(b));
         }
         s1.type0Root = Step("type0", go.transform).transform;
         s1.jiazi = Area("clamp", s1.type0Root, -800, 0, 100, 100).gameObject.AddComponent<UGUISpriteAnimation>();
@@ -133,12 +134,20 @@ public class TacoTests : KitchenWorld
         s3.btnNext = Next(t);
     }
 
-    void FryShell()
+    void FryShell(UGUIDrag shell)
     {
         s1.BtnEvent_Next();
         Engine.Run(1.1f);
-        DragTo(s2.dragTaco1, 300, 100);
-        Assert.Same(s2.potRoot, s2.dragTaco1.transform.parent);
+        DragTo(shell, 300, 100);
+        Assert.Same(s2.potRoot, shell.transform.parent);
+    }
+
+    /// <summary>Waits for the shell to show the picture it has at count 12, then lets the clamp slide in.</summary>
+    void FryToTwelve(UGUIDrag shell, string picture)
+    {
+        DynamicAsset asset = shell.GetComponent<DynamicAsset>();
+        for (int i = 0; i < 900 && asset.url != "LANVORO1082/MakeFood/Taco/Step2/" + picture; i++) Engine.Step(1f / 60f);
+        Engine.Run(0.9f);
     }
 
     [Fact]
@@ -146,18 +155,18 @@ public class TacoTests : KitchenWorld
     {
         Build();
         Engine.Run(1f);
-        s1.BtnEvent_Type(s1.typeBtn0);
+        Assert.True(PointerInput.Click(s1.typeBtn0.GetComponent<Button>()));
+        Assert.False(PointerInput.Click(s1.typeBtn1.GetComponent<Button>()));
         Assert.Equal(0, TacoMgr.mgr.type);
         Engine.Run(2.1f);
+        Assert.False(s1.type1Root.gameObject.activeSelf);
         DragTo(s1.dragTaco, 0, 0);
         Assert.False(s1.dragTaco.gameObject.activeSelf);
         Engine.Run(2.1f);
         Assert.True(s1.tacoOK.gameObject.activeSelf && s1.btnNext.gameObject.activeSelf && menu.list2[0]);
 
-        FryShell();
-        DynamicAsset shell = s2.dragTaco1.GetComponent<DynamicAsset>();
-        for (int i = 0; i < 900 && shell.url != "LANVORO1082/MakeFood/Taco/Step2/taco4.png"; i++) Engine.Step(1f / 60f);
-        Engine.Run(0.9f);
+        FryShell(s2.dragTaco1);
+        FryToTwelve(s2.dragTaco1, "taco4.png");
         Assert.True(mgr.handClick.gameObject.activeSelf);
         Assert.True(PointerInput.Click(s2.btnClamp));
         Engine.Run(1.1f);
@@ -214,7 +223,7 @@ public class TacoTests : KitchenWorld
         Build();
         TacoMgr.mgr.type = 0;
         Engine.Step(1f / 60f);
-        FryShell();
+        FryShell(s2.dragTaco1);
         Engine.Run(5f);
         Assert.False(PointerInput.Click(s2.btnClamp));
         Engine.Run(11.5f);
@@ -226,6 +235,21 @@ public class TacoTests : KitchenWorld
         Assert.True(s2.dragTaco1.enabled);
         Assert.Equal(0f, s2.fill.fillAmount);
         Assert.False(s2.btnNext.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SecondShellLiftedAtCountTwelveStaysLifted()
+    {
+        Build();
+        TacoMgr.mgr.type = 1;
+        Engine.Step(1f / 60f);
+        FryShell(s2.dragTaco2);
+        FryToTwelve(s2.dragTaco2, "taco2_4.png");
+        Assert.True(PointerInput.Click(s2.btnClamp));
+        Engine.Run(4f);
+        Assert.Same(s2.plate2, s2.dragTaco2.transform.parent);
+        Assert.Equal(800f, s2.btnClamp.transform.localPosition.x, 1);
+        Assert.False(mgr.handClick.gameObject.activeSelf);
     }
 
     [Fact]
