@@ -337,6 +337,7 @@ public class HotdogStep5 : MonoBehaviour
 		painter.gameObject.SetActive(false);
 		HotDogMgr.mgr.transform.GetComponent<RawImage>().enabled = true;
 		MakeFoodsMgr.mgr.btnHome.gameObject.SetActive(true);
+		MenuListMgr.mgr.btnMenu.gameObject.SetActive(true);
 		boxDown.gameObject.SetActive(true);
 		boxUp.gameObject.SetActive(true);
 	}

@@ -421,6 +421,8 @@ public class JellyStep1 : MonoBehaviour
     private void OnSpoonBeginDrag(UGUIDrag drag, PointerEventData data)
     {
         MakeFoodsMgr.mgr.HideHandMove();
+        // Released inside the pot, the spoon stirs again as soon as it is dragged.
+        if (checkSpoon.IsOnTriggerEnter) OnSpoonEnterTrigger(null);
     }
 
     private void OnSpoonEndDrag(UGUIDrag drag, PointerEventData data)
@@ -433,6 +435,7 @@ public class JellyStep1 : MonoBehaviour
     {
         dragSpoon.GetComponent<DynamicAsset>().url = "CALTARIO/MakeFood/Jelly/Step1/suger_spoon1.png";
         _mixing = true;
+        checkSpoon.IsOnTriggerEnter = true;
         // Record the position on entry so the first frame inside doesn't count as a stir.
         spoonPos = dragSpoon.transform.localPosition;
         if (!_playOnce)
@@ -446,6 +449,7 @@ public class JellyStep1 : MonoBehaviour
     {
         dragSpoon.GetComponent<DynamicAsset>().url = "CALTARIO/MakeFood/Jelly/Step1/suger_spoon.png";
         _mixing = false;
+        checkSpoon.IsOnTriggerEnter = false;
         MusicMgr.StopOnceM("Liquid mixing");
     }
     #endregion

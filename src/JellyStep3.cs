@@ -117,6 +117,7 @@ public class JellyStep3 : MonoBehaviour {
 	{
 		_freezen=false;
 		_freezenCount=0;
+		MusicMgr.StopLoopM("Freezer running");
 		fill.fillAmount=0f;
 		loading.gameObject.SetActive(false);
 		MakeFoodsMgr.mgr.HideHandClick();

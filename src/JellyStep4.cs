@@ -242,7 +242,7 @@ public class JellyStep4 : MonoBehaviour {
 							jelloPot.gameObject.SetActive(false);
 							milkPot.gameObject.SetActive(false);
 							mixWater.gameObject.SetActive(true);
-							mixWater.url="MLABS1082/MakeFood/Jelly/Step4/mix/2.png";
+							mixWater.url="MLABS1082/MakeFood/Jelly/Step4/mix/1.png";
 
 						}
 						else if(_mixCount==250)
@@ -407,6 +407,8 @@ public class JellyStep4 : MonoBehaviour {
 	void OnSpoonBeginDrag(UGUIDrag drag,UnityEngine.EventSystems.PointerEventData data)//开始拖动勺子
 	{
 		MakeFoodsMgr.mgr.HideHandMove();
+		// Released inside the bowl, the spoon stirs again as soon as it is dragged.
+		if(checkSpoon.IsOnTriggerEnter) OnSpoonEnterTrigger(null);
 	}
 	void OnSpoonEndDrag(UGUIDrag drag,UnityEngine.EventSystems.PointerEventData data)//停止拖动勺子
 	{
@@ -414,12 +416,14 @@ public class JellyStep4 : MonoBehaviour {
 		_mixing=false;
 	}
 	/// <summary>
-	/// Mixing is also cleared on drag end and on trigger exit; either one stops counting.
+	/// Mixing is also cleared on drag end and on trigger exit; either one stops counting, and a new
+	/// drag that starts inside the bowl resumes it.
 	/// </summary>
 	void OnSpoonEnterTrigger(Collider2D coll)
 	{
 		dragSpoon.GetComponent<DynamicAsset>().url="MLABS1082/MakeFood/Jelly/Step1/suger_spoon1.png";
 		_mixing=true;
+		checkSpoon.IsOnTriggerEnter=true;
 		spoonPos=dragSpoon.transform.localPosition;
 
 		// The prompt plays only on the first entry into the bowl.
@@ -433,6 +437,7 @@ public class JellyStep4 : MonoBehaviour {
 	{
 		dragSpoon.GetComponent<DynamicAsset>().url="MLABS1082/MakeFood/Jelly/Step1/suger_spoon.png";
 		_mixing=false;
+		checkSpoon.IsOnTriggerEnter=false;
 		MusicMgr.StopOnceM("Liquid mixing");
 	}
 }

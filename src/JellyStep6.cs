@@ -107,6 +107,7 @@ public class JellyStep6 : MonoBehaviour
     {
         _freezen = false;
         _freezenCount = 0;
+        MusicMgr.StopLoopM("Freezer running");
         fill.fillAmount = 0;
         loading.gameObject.SetActive(false);
         MakeFoodsMgr.mgr.HideHandClick();

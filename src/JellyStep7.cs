@@ -83,6 +83,7 @@ public class JellyStep7 : MonoBehaviour
         StartCoroutine(EatFoodMgr.mgr.ScreenshotToEat());
         foods[JellyMgr.mgr._model].gameObject.SetActive(false);
         MakeFoodsMgr.mgr.btnHome.gameObject.SetActive(true);
+        MenuListMgr.mgr.btnMenu.gameObject.SetActive(true);
         plate.SetActive(true);
         transform.GetComponent<RawImage>().enabled = true;
         flowerDrop.SetActive(true);

@@ -32,6 +32,8 @@ public class PizzaStep6 : MonoBehaviour {
 
     private int _id = -1;
     private int _type;
+    // The type of the picked item, which the tab shown (_type) may have left since.
+    private int _itemType;
     private int _itemCount;
     private int _nextStep;
     private bool _setMenuFriut;
@@ -158,13 +160,13 @@ public class PizzaStep6 : MonoBehaviour {
 
         // The menu entry for fruit or meat is unlocked once, on the first topping placed of that
         // type. Type 2 unlocks nothing here.
-        if (!_setMenuFriut && _type == 1)
+        if (!_setMenuFriut && _itemType == 1)
         {
             _setMenuFriut = true;
             MenuListMgr.mgr.SetBoolList(MenuListMgr.mgr.list3, 2, true);
         }
 
-        if (!_setMenuMeat && _type == 0)
+        if (!_setMenuMeat && _itemType == 0)
         {
             _setMenuMeat = true;
             MenuListMgr.mgr.SetBoolList(MenuListMgr.mgr.list3, 3, true);
@@ -443,6 +445,7 @@ public class PizzaStep6 : MonoBehaviour {
         MusicMgr.PlayRandM(MusicMgr.randAudio, 0, 1);
 
         _id = id;
+        _itemType = _type;
 
         _itemBeforePath = _type == 0 ? "MLABS1082/MakeFood/Pizza/Step6/befor/meat/" : _type == 1 ? "MLABS1082/MakeFood/Pizza/Step6/befor/fruits/" :
             "MLABS1082/MakeFood/Pizza/Step6/befor/vegetables/";

@@ -85,7 +85,8 @@ public class RiceBallsStep3 : MonoBehaviour
         dragKnife.transform.DOLocalMove(cutPos1[_cutCount], 0.5f);
 
         MusicMgr.PlayOnceM("Cut food");
-        dragKnife.transform.DOLocalMove(cutPos2[_cutCount], 0.5f).SetLoops(2, LoopType.Yoyo).OnComplete(() =>
+        // The cut waits for the move above, so the two tweens do not drive the knife at once.
+        dragKnife.transform.DOLocalMove(cutPos2[_cutCount], 0.5f).SetDelay(0.5f).SetLoops(2, LoopType.Yoyo).OnComplete(() =>
         {
             dragKnife.transform.parent = this.transform;
 

@@ -178,11 +178,11 @@ public class RiceBallsStep5 : MonoBehaviour
         pList[_foodCount].Play();
         btnFoods[_foodCount].interactable = false;
 
-        // Short 0.25 s lockout against double taps; the button is re-enabled for whatever
-        // _foodCount is when the delay ends.
+        // Short 0.25 s lockout against double taps; the button comes back only while the ball
+        // still has a stage to go, so a finished ball sliding out takes no more taps.
         StartCoroutine(GameMgr.DelayAction(.25f, () =>
         {
-            btnFoods[_foodCount].interactable = true;
+            btnFoods[_foodCount].interactable = _foodClick < 3;
         }));
     }
 

@@ -84,18 +84,20 @@ public class RiceBallsStep6 : MonoBehaviour
     void FoodAnimi()
     {
         // Kills any running shake on this ball so repeated taps don't stack tweens on top of each
-        // other.
+        // other, and puts it back at rest so the new shake does not start from an offset.
         curFood.DOKill();
+        curFood.localPosition = endPos[_idx];
+        curFood.localEulerAngles = Vector3.zero;
 
         SmokeAnimi(true);
         curFood.DOLocalMoveX(curFood.localPosition.x + Random.Range(-10, 10), .25f).SetLoops(4, LoopType.Yoyo);
-        // Four yoyo loops of 0.25 s last 1 s; all buttons are re-enabled at the end, including
-        // ones already at five taps.
+        // Four yoyo loops of 0.25 s last 1 s; at the end every ball still short of five taps can
+        // be tapped again.
         curFood.DOLocalRotate(new Vector3(0, 0, (int)Random.Range(-180, 360)), .25f).SetLoops(4, LoopType.Yoyo).OnComplete(() =>
         {
             for (int i = 0; i < 4; i++)
             {
-                btnFoods[i].interactable = true;
+                btnFoods[i].interactable = _clickCount[i] < 5;
             }
             SmokeAnimi(false);
 
@@ -118,8 +120,8 @@ public class RiceBallsStep6 : MonoBehaviour
             }
         });
 
-        // Counted right away, not after the shake, so the fifth tap disables the button before the
-        // re-enable above runs... the re-enable still turns it back on.
+        // Counted right away, not after the shake, so the fifth tap disables the button and the
+        // re-enable above leaves it off.
         _clickCount[_idx]++;
         if (_clickCount[_idx] == 5)
         {

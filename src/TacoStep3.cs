@@ -329,6 +329,7 @@ public class TacoStep3 : MonoBehaviour
         TacoMgr.mgr.transform.GetComponent<RawImage>().enabled = true;
         TacoMgr.mgr.ShowBanner(true);
         MakeFoodsMgr.mgr.btnHome.gameObject.SetActive(true);
+        MenuListMgr.mgr.btnMenu.gameObject.SetActive(true);
         if (_type == 0)
         {
             GameMgr.SetImageAlpha(plate1, 1);

@@ -222,10 +222,10 @@ public class RiceBallsTests : KitchenWorld
         DragTo(s3.dragKnife, 0, -200);
         for (int cut = 1; cut < 3; cut++)
         {
-            Engine.Run(1.1f);
+            Engine.Run(1.6f);
             DragTo(s3.dragKnife, 300, 100);
         }
-        Engine.Run(1.1f);
+        Engine.Run(1.6f);
         Assert.True(s3.btnNext.activeSelf);
         Assert.Equal(-20f, s3.parts[0].transform.localPosition.x, 1);
         s3.BtnEvent_Next();
