@@ -245,7 +245,7 @@ public class GameMgr : MonoBehaviour
     {
         // path and name are joined directly, so path must end with '/'.
         GameObject obj = Resources.Load(path + name) as GameObject;
-        obj = GameObject.Instantiate(obj) as GameObject;
+        obj = GameObject.Instantiate(obj);
         // Setting parent keeps the world position; pos and scale are then applied as local values.
         if (parent)
             obj.transform.parent = parent;
@@ -351,7 +351,7 @@ public class GameMgr : MonoBehaviour
     {
         GameObject particle = Resources.Load("LANVORO1082/Particle/" + name) as GameObject;
 
-        particle = GameObject.Instantiate(particle) as GameObject;
+        particle = GameObject.Instantiate(particle);
         // Unlike LoadUIFromResources, pos is a world position while scale stays local.
         particle.transform.parent = parent;
         particle.transform.position = pos;

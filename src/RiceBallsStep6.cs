@@ -93,7 +93,7 @@ public class RiceBallsStep6 : MonoBehaviour
         curFood.DOLocalMoveX(curFood.localPosition.x + Random.Range(-10, 10), .25f).SetLoops(4, LoopType.Yoyo);
         // Four yoyo loops of 0.25 s last 1 s; at the end every ball still short of five taps can
         // be tapped again.
-        curFood.DOLocalRotate(new Vector3(0, 0, (int)Random.Range(-180, 360)), .25f).SetLoops(4, LoopType.Yoyo).OnComplete(() =>
+        curFood.DOLocalRotate(new Vector3(0, 0, Random.Range(-180, 360)), .25f).SetLoops(4, LoopType.Yoyo).OnComplete(() =>
         {
             for (int i = 0; i < 4; i++)
             {
