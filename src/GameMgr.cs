@@ -373,9 +373,7 @@ public class GameMgr : MonoBehaviour
     /// <returns></returns>
     public static Material LoadMaterial(string matName)
     {
-        Material mat = Resources.Load("LANVORO1082/Materials/" + matName) as Material;
-
-        return mat;
+        return Resources.Load("LANVORO1082/Materials/" + matName) as Material;
     }
     /// <summary>
     /// 加载图片并转为Texture2D

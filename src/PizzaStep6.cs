@@ -182,26 +182,22 @@ public class PizzaStep6 : MonoBehaviour {
     {
         if (PizzaMgr.mgr._shape == 0)
         {
-            CircleCollider2D _trigger0 = triggerList[0].GetComponent<CircleCollider2D>();
-            return _trigger0.OverlapPoint(pos);
+            return triggerList[0].GetComponent<CircleCollider2D>().OverlapPoint(pos);
         }
         if (PizzaMgr.mgr._shape == 1)
         {
-            PolygonCollider2D _trigger1 = triggerList[1].GetComponent<PolygonCollider2D>();
-            return _trigger1.OverlapPoint(pos);
+            return triggerList[1].GetComponent<PolygonCollider2D>().OverlapPoint(pos);
         }
         if (PizzaMgr.mgr._shape == 2)
         {
-            PolygonCollider2D _trigger2 = triggerList[2].GetComponent<PolygonCollider2D>();
-            return _trigger2.OverlapPoint(pos);
+            return triggerList[2].GetComponent<PolygonCollider2D>().OverlapPoint(pos);
         }
 
         CircleCollider2D[] _trigger3s = triggerList[3].GetComponents<CircleCollider2D>();
         bool _isTouch = false;
         for(int i = 0; i < _trigger3s.Length; i++)
         {
-            bool _boo = _trigger3s[i].OverlapPoint(pos);
-            if(_boo)
+            if(_trigger3s[i].OverlapPoint(pos))
             {
                 _isTouch = true;
                 break;

@@ -104,17 +104,13 @@ public class ScreenCapture : MonoBehaviour
     {
         Texture2D texT2d = CaptureTexture2D(haveUI);
 
-        Sprite sp = Sprite.Create(texT2d, new Rect(0, 0, texT2d.width, texT2d.height), Vector2.one * 0.5f);
-
-        return sp;
+        return Sprite.Create(texT2d, new Rect(0, 0, texT2d.width, texT2d.height), Vector2.one * 0.5f);
     }
     public Sprite CaptureSprite(Texture2D tex)
     {
 
 
-        Sprite sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
-
-        return sp;
+        return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f);
     }
 
 

@@ -51,8 +51,7 @@ public class TipsManager : MonoBehaviour {
     /// </summary>
     public void ShowTips(bool show = false)
     {
-        Vector2 _scaleValue = show ? Vector2.one : Vector2.zero;
-        transform.DOScale(_scaleValue, 0.15f);
+        transform.DOScale(show ? Vector2.one : Vector2.zero, 0.15f);
     }
 
 
