@@ -135,8 +135,8 @@ public class PizzaStep6 : MonoBehaviour {
         _itembefore.transform.localScale = Vector2.one;
 
         // The int overload of Random.Range is used, so the angle is a whole number from 0 to 359.
-        float _rad = Random.Range(0, 360);
-        _itembefore.transform.eulerAngles = new Vector3(0,0,_rad);
+        float _angle = Random.Range(0, 360);
+        _itembefore.transform.eulerAngles = new Vector3(0,0,_angle);
 
         // Each tap makes two copies with the same position and rotation. The "before" copy is
         // visible while decorating. The "after" copy stays invisible until SetDecImg captures it
@@ -149,7 +149,7 @@ public class PizzaStep6 : MonoBehaviour {
         _itemafter.transform.parent = afterRoot;
         _itemafter.transform.position = GameMgr.GetTouchWorldPos();
         _itemafter.transform.localScale = Vector2.one;
-        _itemafter.transform.eulerAngles = new Vector3(0, 0, _rad);
+        _itemafter.transform.eulerAngles = new Vector3(0, 0, _angle);
 
         _itemafter.GetComponent<DynamicAsset>().url = _itemAfterPath + (_id + 1).ToString() + ".png";
         GameMgr.SetImageAlpha(_itemafter.transform, 0);
