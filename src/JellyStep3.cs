@@ -160,7 +160,7 @@ public class JellyStep3 : MonoBehaviour {
 			loading.gameObject.SetActive(true);
 
 			// Killing the fade first stops a running ice fade from overriding the alpha reset.
-			ice.GetComponent<Image>().DOKill();
+			ice.DOKill();
 			GameMgr.SetImageAlpha(ice.transform,0);
 
 			MusicMgr.StopOnceM("Digital alarm clock warning");

@@ -141,7 +141,7 @@ public class JellyStep6 : MonoBehaviour
             btnStwich.GetComponent<DynamicAsset>().url = "LANVORO1082/MakeFood/Jelly/Step3/on.png";
             _freezen = true;
             loading.gameObject.SetActive(true);
-            ice.GetComponent<Image>().DOKill();
+            ice.DOKill();
             GameMgr.SetImageAlpha(ice.transform, 0);
             MusicMgr.StopOnceM("Digital alarm clock warning");
             MusicMgr.StopOnceM("Ice craking");
